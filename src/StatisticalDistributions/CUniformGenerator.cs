@@ -47,7 +47,7 @@ namespace BRASATEC.Analysis.Mathematics.StatisticalDistributions
 
         public uint NextUInt32(uint max = UInt32.MaxValue)
         {
-            return Convert.ToUInt32(NextInt32(Int32.MaxValue));
+            return Convert.ToUInt32(NextInt32(Int32.MaxValue)) % max;
         }
 
         public double NextDouble(double max = 1.0)

@@ -38,8 +38,8 @@ namespace BRASATEC.Analysis.Mathematics.StatisticalDistributions
 
         public int NextInt32(int max = Int32.MaxValue)
         {
-            // Any max other than Int32.MaxValue is passed on as the modulus, giving [0, max).
-            return max == Int32.MaxValue ? (int)NextUInt32() : (int)NextUInt32((uint)max);
+            // max is passed on as the modulus, giving [0, max), the default Int32.MaxValue too.
+            return (int)NextUInt32((uint)max);
         }
 
         /// <summary>
