@@ -1,5 +1,4 @@
 using System;
-using BRASATEC.Analysis.Mathematics;
 using BRASATEC.Analysis.Mathematics.Statistics;
 using Xunit;
 

@@ -1,5 +1,4 @@
 using System;
-using BRASATEC.Analysis.Mathematics;
 using Xunit;
 
 namespace BRASATEC.Analysis.Mathematics.Tests
