@@ -57,9 +57,14 @@ namespace BRASATEC.Analysis.Mathematics.Tests
         }
 
         [Fact]
-        public void Inverse_PivotsRejectsSingularAndNonSquareMatrices()
+        public void DeterminantAndInverse_PivotRejectSingularAndNonSquareMatrices()
         {
             double[,] swap = { { 0, 1 }, { 1, 0 } };
+            double[,] zeroPivotPartway = { { 1, 2, 3 }, { 2, 4, 5 }, { 1, 3, 4 } };
+            Assert.Equal(-1, swap.Determinant());
+            Assert.Equal(-1, Jagged(swap).Determinant());
+            Assert.Equal(1, zeroPivotPartway.Determinant(), 12);
+            Assert.Equal(1, Jagged(zeroPivotPartway).Determinant(), 12);
             AssertClose(swap, swap.Inverse());
             AssertClose(Jagged(swap), Jagged(swap).Inverse());
             double[,] pivoted = { { 1, 2, 3 }, { 0, 1, 4 }, { 5, 6, 0 } };

@@ -39,17 +39,32 @@ namespace BRASATEC.Analysis.Mathematics.Statistics
             }
             var n = matrix.RowCount();
             var det = 1.0;
-            // Forward elimination without row swaps. The determinant is then the product of the
-            // diagonal of the upper-triangular result. Worked example: [[2,1],[4,3]] has factor
-            // 4/2 = 2, row 1 becomes [0,1], and det = 2*1 = 2.
+            // Forward elimination, swapping rows at a zero pivot. The determinant is then the
+            // signed product of the diagonal of the upper-triangular result. Worked example:
+            // [[2,1],[4,3]] has factor 4/2 = 2, row 1 becomes [0,1], and det = 2*1 = 2.
             for (int i = 0; i < n - 1; i++)
             {
-                // With no row swaps, a zero on the diagonal ends the routine here with 0.0 instead
-                // of looking for another pivot row.
+                // A zero on the diagonal is replaced by a lower row with a nonzero entry in this
+                // column; each swap negates the determinant.
                 if (matrix[i, i] == 0.0)
                 {
-                    // a zero pivot means the determinant is zero, so we can stop
-                    return 0.0;
+                    var p = i + 1;
+                    while (p < n && matrix[p, i] == 0.0)
+                    {
+                        p++;
+                    }
+                    if (p == n)
+                    {
+                        // no pivot row in this column means the determinant is zero, so we can stop
+                        return 0.0;
+                    }
+                    for (int j = i; j < n; j++)
+                    {
+                        var swap = matrix[i, j];
+                        matrix[i, j] = matrix[p, j];
+                        matrix[p, j] = swap;
+                    }
+                    det = -det;
                 }
 
                 var m = i + 1;
@@ -68,8 +83,8 @@ namespace BRASATEC.Analysis.Mathematics.Statistics
                     }
                 }
             }
-            // Row subtraction leaves the determinant unchanged, so the product of the diagonal is
-            // the result. Any zero in the last diagonal position yields 0.0 through this product.
+            // Row subtraction leaves the determinant unchanged, so the product of the diagonal,
+            // signed by the swaps, is the result. Any zero in the last diagonal position yields 0.0 through this product.
             for (int i = 0; i < n; i++)
             {
                 det *= matrix[i, i];
@@ -103,13 +118,25 @@ namespace BRASATEC.Analysis.Mathematics.Statistics
             }
             var n = matrix.Length;
             var det = 1.0;
-            // Gaussian elimination with no row exchanges, so no sign changes need to be tracked.
+            // Gaussian elimination, exchanging rows at a zero pivot; each exchange negates det.
             for (int i = 0; i < n - 1; i++)
             {
                 if (matrix[i][i] == 0.0)
                 {
-                    // a zero pivot means the determinant is zero, so we can stop
-                    return 0.0;
+                    var p = i + 1;
+                    while (p < n && matrix[p][i] == 0.0)
+                    {
+                        p++;
+                    }
+                    if (p == n)
+                    {
+                        // no pivot row in this column means the determinant is zero, so we can stop
+                        return 0.0;
+                    }
+                    var row = matrix[i];
+                    matrix[i] = matrix[p];
+                    matrix[p] = row;
+                    det = -det;
                 }
 
                 var m = i + 1;
