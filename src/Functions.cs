@@ -67,7 +67,7 @@ namespace BRASATEC.Analysis.Mathematics
         /// Computes the generalized norm of order <paramref name="power"/> for a coordinate sequence.
         /// </summary>
         /// <remarks>
-        /// <para>Each coordinate is raised to <paramref name="power"/>, the results are summed, and the sum is raised to 1 / <paramref name="power"/>. Coordinates are not made absolute, so negative values with odd powers reduce the sum.</para>
+        /// <para>The absolute value of each coordinate is raised to <paramref name="power"/>, the results are summed, and the sum is raised to 1 / <paramref name="power"/>.</para>
         /// <para>When <paramref name="power"/> is 0, every coordinate contributes 1 and the exponent 1 / <paramref name="power"/> is infinite. For a <see langword="null"/> input a <see cref="NullReferenceException"/> is thrown.</para>
         /// </remarks>
         /// <param name="pointA">A non-null collection of double values representing the coordinates of the point.</param>
@@ -80,10 +80,9 @@ namespace BRASATEC.Analysis.Mathematics
                 throw new NullReferenceException();
             }
 
-            // The coordinates are not made absolute, so {-1, 1} with power 1 sums to 0, and odd
-            // powers can make the base negative, giving NaN from Math.Pow with a fractional
-            // exponent. Power 0 sums Count ones raised to infinity.
-            return Math.Pow(pointA.Sum(x => Math.Pow(x, power)), 1d / power);
+            // The coordinates are made absolute, so {-1, 1} with power 1 sums to 2 and odd powers
+            // keep the base non-negative. Power 0 sums Count ones raised to infinity.
+            return Math.Pow(pointA.Sum(x => Math.Pow(Math.Abs(x), power)), 1d / power);
         }
 
         /// <summary>

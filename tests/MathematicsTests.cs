@@ -48,6 +48,8 @@ namespace BRASATEC.Analysis.Mathematics.Tests
             Assert.Equal(5, a.EuclideanDistance(b));
             Assert.Equal(5, new double[] { 3, 4 }.EuclideanDistance());
             Assert.Equal(Math.Pow(9, 1.0 / 3), a.EuclideanDistance(3), 12);
+            Assert.Equal(7, new double[] { -3, 4 }.EuclideanDistance(1));
+            Assert.Equal(Math.Pow(9, 1.0 / 3), new double[] { -1, -2 }.EuclideanDistance(3), 12);
             Assert.Equal(7, a.ManhattanDistance(b));
             Assert.Equal(25, a.EuclideanDistanceSquared(b));
             Assert.Equal(2, new double[] { 2, 1 }.GowerDistance(new double[] { 5, 0 }, new[] { false, true }));
