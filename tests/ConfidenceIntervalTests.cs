@@ -39,6 +39,7 @@ namespace BRASATEC.Analysis.Mathematics.Tests
         {
             // 9.2 rounds up to the key 10; 44.2 lies halfway between the keys 40 and 50.
             Assert.Equal(1.812, StudentsTTable.GetCriticalValue(ConfidenceIntervalPercentage.Ninety, 9.2));
+            Assert.Equal(1.696, StudentsTTable.GetCriticalValue(ConfidenceIntervalPercentage.Ninety, 31));
             Assert.Equal(2.015, StudentsTTable.GetCriticalValue(ConfidenceIntervalPercentage.NinetyFive, 44.2), 12);
             Assert.Equal(12.71, StudentsTTable.GetCriticalValue(ConfidenceIntervalPercentage.NinetyFive, 0.3));
             Assert.Equal(2.576, StudentsTTable.GetCriticalValue(ConfidenceIntervalPercentage.NinetyNine, 5000));
