@@ -26,14 +26,15 @@ namespace BRASATEC.Analysis.Mathematics.Tests
         }
 
         [Fact]
-        public void Normalize_ReturnsACopyOfZeroSumsAndSingleValues()
+        public void Normalize_ReturnsACopyOfZeroSumsAndScalesSingleValues()
         {
             double[] zeroSum = { 1, -1 };
-            double[] single = { 5 };
             Assert.Equal(zeroSum, zeroSum.Normalize());
             Assert.NotSame(zeroSum, zeroSum.Normalize());
-            Assert.Equal(single, single.Normalize());
-            Assert.NotSame(single, single.Normalize());
+            Assert.Equal(new double[] { 0 }, new double[] { 0 }.Normalize());
+            Assert.Equal(new double[] { 1 }, new double[] { 5 }.Normalize());
+            Assert.Equal(new double[] { 1 }, new double[,] { { 1 } }.ComputeYHat(new[] { Math.Log(3) }));
+            Assert.Equal(new double[] { 1 }, new[] { new double[] { 1 } }.ComputeYHat(new[] { Math.Log(3) }));
         }
 
         [Fact]
@@ -48,7 +49,8 @@ namespace BRASATEC.Analysis.Mathematics.Tests
             Assert.Equal(-1, new double[] { 1, 2, 3 }.Correlation(new double[] { 3, 2, 1, 9 }), 12);
             Assert.Equal(2, values.StandardDeviation());
             Assert.Equal(2, new[] { 2, 4, 4, 4, 5, 5, 7, 9 }.StandardDeviation());
-            Assert.Equal(2 / Math.Sqrt(8), values.StandardError(), 12);
+            Assert.Equal(Math.Sqrt(32.0 / 7) / Math.Sqrt(8), values.StandardError(), 12);
+            Assert.Equal(1, new double[] { 1, 3 }.StandardError(), 12);
             var (stdDev, stdErr) = StatisticalFunctions.WeightedStdDev(4, 10, 30, 4, 1);
             Assert.Equal(Math.Sqrt(5.0 / 3), stdDev, 12);
             Assert.Equal(Math.Sqrt(5.0 / 3) / 2, stdErr, 12);
@@ -59,7 +61,7 @@ namespace BRASATEC.Analysis.Mathematics.Tests
         [Fact]
         public void DescriptiveStatistics_HandleInvalidResultsAndBadInput()
         {
-            Assert.Equal(0, new double[] { 7 }.StandardError());
+            Assert.Equal(double.Epsilon, new double[] { 7 }.StandardError());
             Assert.Equal(double.Epsilon, new[] { double.PositiveInfinity }.StandardError());
             Assert.Equal((0.0, 0.0), StatisticalFunctions.WeightedStdDev(4, 10, 20, 4, 1));
             Assert.Equal((Math.Sqrt(5.0 / 3), 0.0), StatisticalFunctions.WeightedStdDev(0, 10, 30, 4, 1));

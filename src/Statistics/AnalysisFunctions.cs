@@ -26,13 +26,12 @@ namespace BRASATEC.Analysis.Mathematics.Statistics
         /// <summary>
         /// Converts the specified numeric values into a normalized probability distribution.
         /// </summary>
-        /// <param name="values">A list of numeric values to normalize; when it holds at most one element or its values sum to zero, a copy of the values is returned unchanged.</param>
+        /// <param name="values">A list of numeric values to normalize; when it is empty or its values sum to zero, a copy of the values is returned unchanged.</param>
         /// <returns>An array of doubles representing the normalized values, where each element is the original value divided by the sum of all values.</returns>
         public static double[] Normalize(this IList<double> values)
         {
-            // With zero or one element the input is returned as a copy unchanged, so a single
-            // value of 5 stays 5 rather than becoming 1.
-            if (values.Count() <= 1)
+            // An empty input is returned as an empty copy. A single value of 5 becomes 1.
+            if (values.Count() == 0)
             {
                 return values.AsArray();
             }
@@ -85,7 +84,7 @@ namespace BRASATEC.Analysis.Mathematics.Statistics
         /// Computes the predicted probabilities for each row of a design matrix by applying the softmax function to the linear predictor (design * utilities).
         /// </summary>
         /// <remarks>
-        /// Preconditions: <paramref name="design"/> and <paramref name="utilities"/> must conform (columns of design equal Length of utilities) and must not be <see langword="null"/>. For more than one row, result elements are non-negative and sum to 1, subject to standard double-precision rounding; non-finite values in the linear predictor propagate. Complexity is proportional to the number of design cells; intermediate predictions are materialized.
+        /// Preconditions: <paramref name="design"/> and <paramref name="utilities"/> must conform (columns of design equal Length of utilities) and must not be <see langword="null"/>. Result elements are non-negative and sum to 1, subject to standard double-precision rounding; non-finite values in the linear predictor propagate. Complexity is proportional to the number of design cells; intermediate predictions are materialized.
         /// </remarks>
         /// <param name="design">Matrix of covariate values; rows are observations and columns are predictors. Column count must equal the Length of <paramref name="utilities"/>; <paramref name="design"/> must be non-null.</param>
         /// <param name="utilities">Vector of linear predictor coefficients; Length must equal the number of columns in <paramref name="design"/>. The vector must not be null.</param>
@@ -93,8 +92,7 @@ namespace BRASATEC.Analysis.Mathematics.Statistics
         public static double[] ComputeYHat(this double[,] design, double[] utilities)
         {
             // The utilities are exponentiated and normalized as a softmax over rows. Large
-            // utilities overflow Exp to infinity and then give NaN shares. A single row is
-            // returned as exp(u), not as 1.
+            // utilities overflow Exp to infinity and then give NaN shares. A single row gives 1.
             return MathFunctions.Exp(LinearAlgebra.Multiply(design, utilities)).Normalize();
         }
 
@@ -102,15 +100,14 @@ namespace BRASATEC.Analysis.Mathematics.Statistics
         /// Projects each row of the provided design matrix onto the utilities vector and converts the scores into normalized probability estimates via exponential weighting and normalization.
         /// </summary>
         /// <remarks>
-        /// Design must have as many columns as Length of the utilities collection; no additional validation of dimension equality is performed. For more than one row, each element of the returned array lies in the closed interval [0, 1] and the elements sum to 1, subject to floating-point rounding.
+        /// Design must have as many columns as Length of the utilities collection; no additional validation of dimension equality is performed. Each element of the returned array lies in the closed interval [0, 1] and the elements sum to 1, subject to floating-point rounding.
         /// </remarks>
         /// <param name="design">A matrix whose rows represent observations and where each column corresponds to an utility component.</param>
         /// <param name="utilities">An ordered collection of double values against which each row of the design matrix is projected.</param>
         /// <returns>An array of double values where each element is the exponential of the projection of the corresponding row in the design matrix onto the utilities vector, normalized such that all elements sum to one.</returns>
         public static double[] ComputeYHat(this double[][] design, double[] utilities)
         {
-            // The jagged overload behaves the same way as the rectangular one, including the
-            // single-row exception.
+            // The jagged overload behaves the same way as the rectangular one.
             return MathFunctions.Exp(LinearAlgebra.Multiply(design, utilities)).Normalize();
         }
     }

@@ -116,9 +116,10 @@ namespace BRASATEC.Analysis.Mathematics.Statistics
         /// </summary>
         public static double StandardError(this IEnumerable<double> values)
         {
-            // Divides the population standard deviation by the square root of the count; a single
-            // value gives 0 / 1 = 0.
-            var result = StandardDeviation(values) / Math.Sqrt(values.Count());
+            // Divides the population standard deviation by the square root of count - 1, which
+            // equals the sample standard deviation over the square root of the count; a single
+            // value gives 0 / 0.
+            var result = StandardDeviation(values) / Math.Sqrt(values.Count() - 1);
             // When IsValid rejects the result, double.Epsilon is returned. That is the smallest
             // positive double, not machine epsilon, so a rejected result becomes a tiny positive
             // number rather than 0.
