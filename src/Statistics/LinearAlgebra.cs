@@ -84,7 +84,8 @@ namespace BRASATEC.Analysis.Mathematics.Statistics
                 }
             }
             // Row subtraction leaves the determinant unchanged, so the product of the diagonal,
-            // signed by the swaps, is the result. Any zero in the last diagonal position yields 0.0 through this product.
+            // signed by the swaps, is the result. Any zero in the last diagonal position yields
+            // 0.0 through this product.
             for (int i = 0; i < n; i++)
             {
                 det *= matrix[i, i];
