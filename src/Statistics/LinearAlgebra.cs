@@ -60,9 +60,7 @@ namespace BRASATEC.Analysis.Mathematics.Statistics
                     }
                     for (int j = i; j < n; j++)
                     {
-                        var swap = matrix[i, j];
-                        matrix[i, j] = matrix[p, j];
-                        matrix[p, j] = swap;
+                        (matrix[p, j], matrix[i, j]) = (matrix[i, j], matrix[p, j]);
                     }
                     det = -det;
                 }
@@ -134,9 +132,7 @@ namespace BRASATEC.Analysis.Mathematics.Statistics
                         // no pivot row in this column means the determinant is zero, so we can stop
                         return 0.0;
                     }
-                    var row = matrix[i];
-                    matrix[i] = matrix[p];
-                    matrix[p] = row;
+                    (matrix[p], matrix[i]) = (matrix[i], matrix[p]);
                     det = -det;
                 }
 
