@@ -37,7 +37,8 @@ namespace BRASATEC.Analysis.Mathematics.Tests
                 double[] Draw() => new double[]
                 {
                     rand.NextInt32(), rand.NextInt32(10), rand.NextUInt32(10), rand.NextUInt32(),
-                    rand.NextDouble(2.0), rand.NextDoubleNonZero(2.0), rand.NextByte()
+                    rand.NextDouble(2.0), rand.NextDoubleNonZero(2.0), rand.NextByte(),
+                    rand.NextInt32(32768), rand.NextInt32(40000)
                 };
 
                 rand.Seed(42);
@@ -49,7 +50,10 @@ namespace BRASATEC.Analysis.Mathematics.Tests
                     Assert.InRange(draw[2], 0, 9);
                     Assert.True(draw[4] >= 0 && draw[4] < 2.0);
                     Assert.True(draw[5] > 0 && draw[5] <= 2.0);
+                    Assert.InRange(draw[7], 0, 32767);
+                    Assert.InRange(draw[8], 0, 39999);
                 }
+                Assert.True(first.Max(draw => draw[8]) > 20000, $"{rand.GetType().Name}.NextInt32(40000) stayed low");
 
                 rand.Seed(42);
                 foreach (var draw in first)

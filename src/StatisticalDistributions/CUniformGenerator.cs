@@ -36,12 +36,13 @@ namespace BRASATEC.Analysis.Mathematics.StatisticalDistributions
 
         public int NextInt32(int max = Int32.MaxValue)
         {
-            max %= 32768;
+            max = Math.Min(max, 32768);
             // The multiply-add wraps on int overflow in the default unchecked context, which gives
             // the modulo-2³² recurrence.
             _curseed = _curseed * 214013 + 2531011;
             // Bits 16 to 30 of the state give 0..32767 before reduction by max. Because max was
-            // first reduced modulo 32768, the default Int32.MaxValue becomes 32767.
+            // first capped at 32768, a larger max, the default Int32.MaxValue among them, gives
+            // the whole 0..32767.
             return Convert.ToInt32((_curseed >> 16) & 32767) % (int)max;
         }
 
