@@ -183,6 +183,7 @@ namespace BRASATEC.Analysis.Mathematics.Statistics
         {
             const double bignum = 4503599627370496.0;
             const double biginv = 2.220446049250313E-16;
+            const double machep = 2.220446049250313E-16;
 
             if (x <= 0 || a <= 0)
                 return 1.0;
@@ -212,8 +213,8 @@ namespace BRASATEC.Analysis.Mathematics.Statistics
             double yc;
 
             // Each pass advances the three-term recurrence for the numerator and the denominator.
-            // The loop stops once a new convergent equals the previous one, because any other
-            // relative change is far larger than double.Epsilon, the smallest positive double.
+            // The loop stops once the relative change of the convergent is within machep, the
+            // machine epsilon 2^-52, so convergents that differ only in the last bit also end it.
             do
             {
                 c++;
@@ -246,7 +247,7 @@ namespace BRASATEC.Analysis.Mathematics.Statistics
                     qkm2 *= biginv;
                     qkm1 *= biginv;
                 }
-            } while (t > double.Epsilon);
+            } while (t > machep);
 
             return ans * ax;
         }
@@ -268,6 +269,7 @@ namespace BRASATEC.Analysis.Mathematics.Statistics
             if (ax < -709.782712893384)
                 return 0.0;
 
+            const double machep = 2.220446049250313E-16;
             ax = Math.Exp(ax);
             var r = a;
             var c = 1.0;
@@ -278,7 +280,7 @@ namespace BRASATEC.Analysis.Mathematics.Statistics
                 r++;
                 c *= x / r;
                 ans += c;
-            } while ((c / ans) > double.Epsilon);
+            } while ((c / ans) > machep);
 
             return (ans * ax / a);
         }
