@@ -16,6 +16,9 @@ namespace BRASATEC.Analysis.Mathematics.Statistics
 {
     public static class StatisticalFunctions
     {
+        // The machine epsilon 2^-52 at which both incomplete-gamma loops stop.
+        private const double machep = 2.220446049250313E-16;
+
         /// <summary>
         /// Sorts a copy with OrderBy and takes the middle element, or the mean of the two middle
         /// ones when the count is even. For 3, 1, 2, 4 the sorted array is 1, 2, 3, 4, middle is 2
@@ -183,7 +186,6 @@ namespace BRASATEC.Analysis.Mathematics.Statistics
         {
             const double bignum = 4503599627370496.0;
             const double biginv = 2.220446049250313E-16;
-            const double machep = 2.220446049250313E-16;
 
             if (x <= 0 || a <= 0)
                 return 1.0;
@@ -269,7 +271,6 @@ namespace BRASATEC.Analysis.Mathematics.Statistics
             if (ax < -709.782712893384)
                 return 0.0;
 
-            const double machep = 2.220446049250313E-16;
             ax = Math.Exp(ax);
             var r = a;
             var c = 1.0;
