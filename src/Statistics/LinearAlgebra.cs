@@ -1037,24 +1037,23 @@ namespace BRASATEC.Analysis.Mathematics.Statistics
         //---------------------------------------------------------------------------
         public static double[,] Kronecker(this double[,] a, double[,] b)
         {
-            // In these names, numNumRowsA and numNumRowsB hold row counts, and numRowsA and
-            // numRowsB hold column counts. The result is (rowsA*rowsB) x (colsA*colsB). For
-            // example, a 2x2 with a 2x3 gives a 4x6.
-            int numNumRowsA = a.RowCount(), numRowsA = a.ColumnCount();
-            int numNumRowsB = b.RowCount(), numRowsB = b.ColumnCount();
-            var ret = new double[numNumRowsA * numNumRowsB, numRowsA * numRowsB];
+            // The result is (rowsA*rowsB) x (colsA*colsB). For example, a 2x2 with a 2x3 gives a
+            // 4x6.
+            int numRowsA = a.RowCount(), numColsA = a.ColumnCount();
+            int numRowsB = b.RowCount(), numColsB = b.ColumnCount();
+            var ret = new double[numRowsA * numRowsB, numColsA * numColsB];
 
-            for (int i = 0; i < numNumRowsA; i++)
+            for (int i = 0; i < numRowsA; i++)
             {
                 // k is the output row i*rowsB + j, and n is the output column l*colsB + m. Each
                 // block a[i, l]*b sits at block position (i, l). Every output cell is written
                 // exactly once, so plain assignment is enough.
-                for (int j = 0, k = i * numNumRowsB; j < numNumRowsB; j++, k++)
+                for (int j = 0, k = i * numRowsB; j < numRowsB; j++, k++)
                 {
-                    for (int l = 0; l < numRowsA; l++)
+                    for (int l = 0; l < numColsA; l++)
                     {
                         double t1 = a[i, l];
-                        for (int m = 0, n = l * numRowsB; m < numRowsB; m++, n++)
+                        for (int m = 0, n = l * numColsB; m < numColsB; m++, n++)
                         {
                             ret[k, n] = t1 * b[j, m];
                         }
@@ -1081,29 +1080,28 @@ namespace BRASATEC.Analysis.Mathematics.Statistics
         //---------------------------------------------------------------------------
         public static double[][] Kronecker(this double[][] a, double[][] b)
         {
-            // Same block layout as the rectangular version. The first count of each pair is the
-            // row count and the second is the column count.
-            int numNumRowsA = a.RowCount(), numRowsA = a.ColumnCount();
-            int numNumRowsB = b.RowCount(), numRowsB = b.ColumnCount();
-            var ret = MatrixExtensions.AllocateMatrix<double>(numNumRowsA * numNumRowsB, numRowsA * numRowsB);
-            for (int iNumRowsA = 0; iNumRowsA < numNumRowsA; iNumRowsA++)
+            // Same block layout as the rectangular version.
+            int numRowsA = a.RowCount(), numColsA = a.ColumnCount();
+            int numRowsB = b.RowCount(), numColsB = b.ColumnCount();
+            var ret = MatrixExtensions.AllocateMatrix<double>(numRowsA * numRowsB, numColsA * numColsB);
+            for (int i = 0; i < numRowsA; i++)
             {
-                double[] aiNumRowsA = a[iNumRowsA];
-                // k starts at the first output row of block row iNumRowsA and advances by one for
+                double[] aI = a[i];
+                // k starts at the first output row of block row i and advances by one for
                 // each row of b.
-                int k = iNumRowsA * numNumRowsB;
-                for (int jNumRowsB = 0; jNumRowsB < numNumRowsB; jNumRowsB++)
+                int k = i * numRowsB;
+                for (int j = 0; j < numRowsB; j++)
                 {
-                    double[] bJNumRowsB = b[jNumRowsB];
-                    for (int l = 0; l < numRowsA; l++)
+                    double[] bJ = b[j];
+                    for (int l = 0; l < numColsA; l++)
                     {
-                        double t1 = aiNumRowsA[l];
+                        double t1 = aI[l];
                         // n starts at the first output column of block column l, which is l times
                         // the column count of b.
-                        int m = 0, n = l * numRowsB;
-                        while (m < numRowsB)
+                        int m = 0, n = l * numColsB;
+                        while (m < numColsB)
                         {
-                            ret[k][n] = t1 * bJNumRowsB[m];
+                            ret[k][n] = t1 * bJ[m];
                             m++;
                             n++;
                         }
@@ -1133,20 +1131,20 @@ namespace BRASATEC.Analysis.Mathematics.Statistics
         {
             // The result has length a.Length * b.Length, and element i*b.Length + j is a[i]*b[j].
             // For example, [1,2] and [3,4] give [3,4,6,8].
-            int numNumRowsA = a.Length, numRowsA = b.Length;
-            var k = new double[numNumRowsA * numRowsA];
-            for (int i = 0; i < numNumRowsA; i++)
+            int lengthA = a.Length, lengthB = b.Length;
+            var ret = new double[lengthA * lengthB];
+            for (int i = 0; i < lengthA; i++)
             {
                 double t1 = a[i];
-                int j = 0, m = i * numRowsA;
-                while (j < numRowsA)
+                int j = 0, m = i * lengthB;
+                while (j < lengthB)
                 {
-                    k[m] += t1 * b[j];
+                    ret[m] += t1 * b[j];
                     j++;
                     m++;
                 }
             }
-            return k;
+            return ret;
         }//public static double[] Kronecker(this double[] a, double[] b)
          //---------------------------------------------------------------------------
 
