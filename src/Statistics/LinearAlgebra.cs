@@ -65,8 +65,7 @@ namespace BRASATEC.Analysis.Mathematics.Statistics
                     det = -det;
                 }
 
-                var m = i + 1;
-                for (int k = m; k < n; k++)
+                for (int k = i + 1; k < n; k++)
                 {
                     if (matrix[k, i] == 0.0)
                     {
@@ -136,8 +135,7 @@ namespace BRASATEC.Analysis.Mathematics.Statistics
                     det = -det;
                 }
 
-                var m = i + 1;
-                for (int k = m; k < n; k++)
+                for (int k = i + 1; k < n; k++)
                 {
                     if (matrix[k][i] == 0.0)
                     {
@@ -676,8 +674,7 @@ namespace BRASATEC.Analysis.Mathematics.Statistics
             int recordsA = mtrxA.RowCount();
             int iNumCols = mtrxB.ColumnCount();
             int iNumCommon = mtrxA.ColumnCount();
-            double[,] mtrxOut;
-            mtrxOut = new double[recordsA, iNumCols];
+            double[,] mtrxOut = new double[recordsA, iNumCols];
             // MaxDegreeOfParallelism of -1 means no limit. A value of 0 or below -1 makes
             // ParallelOptions throw ArgumentOutOfRangeException.
             ParallelOptions options = new ParallelOptions();
@@ -1172,18 +1169,18 @@ namespace BRASATEC.Analysis.Mathematics.Statistics
             }
             // Clone gives a new array of value-type doubles, so adding into it leaves mtrxA
             // unchanged.
-            var sector = (double[,])mtrxA.Clone();
-            int numRows = sector.RowCount();
-            int numCols = sector.ColumnCount();
+            var result = (double[,])mtrxA.Clone();
+            int numRows = result.RowCount();
+            int numCols = result.ColumnCount();
 
             for (int w = 0; w < numRows; w++)
             {
                 for (int q = 0; q < numCols; q++)
                 {
-                    sector[w, q] += mtrxB[w, q];
+                    result[w, q] += mtrxB[w, q];
                 }
             }
-            return sector;
+            return result;
         }//public static double[,] Add(this double[,] mtrxA, double[,] mtrxB)
          //---------------------------------------------------------------------------
 
@@ -1208,21 +1205,21 @@ namespace BRASATEC.Analysis.Mathematics.Statistics
                 throw new System.Exception("The dimensions of the matrices are not compatible");
             }
             // The sum is built on a copy of mtrxA, and its rows are then changed in place through
-            // sectorW.
-            var sector = mtrxA.Copy();
-            int numRows = sector.RowCount();
-            int numCols = sector.ColumnCount();
+            // resultW.
+            var result = mtrxA.Copy();
+            int numRows = result.RowCount();
+            int numCols = result.ColumnCount();
 
             for (int w = 0; w < numRows; w++)
             {
-                double[] sectorW = sector[w];
+                double[] resultW = result[w];
                 double[] mtrxBW = mtrxB[w];
                 for (int q = 0; q < numCols; q++)
                 {
-                    sectorW[q] += mtrxBW[q];
+                    resultW[q] += mtrxBW[q];
                 }
             }
-            return sector;
+            return result;
         }//public static double[][] Add(this double[][] mtrxA, double[][] mtrxB)
          //---------------------------------------------------------------------------
 
@@ -1247,9 +1244,9 @@ namespace BRASATEC.Analysis.Mathematics.Statistics
             {
                 throw new System.Exception("The dimensions of the vectors are not compatible");
             }
-            int dimenion = a.Count();
+            int dimension = a.Count();
             double di = 0.0;
-            for (int k = 0; k < dimenion; k++)
+            for (int k = 0; k < dimension; k++)
             {
                 di += a[k] * b[k];
             }
@@ -1282,17 +1279,17 @@ namespace BRASATEC.Analysis.Mathematics.Statistics
             }
             // Working on a clone keeps mtrxA unchanged. Element-wise, the result is mtrxA minus
             // mtrxB, in that order.
-            var sector = (double[,])mtrxA.Clone();
-            int numRows = sector.RowCount();
-            int numCols = sector.ColumnCount();
+            var result = (double[,])mtrxA.Clone();
+            int numRows = result.RowCount();
+            int numCols = result.ColumnCount();
             for (int i = 0; i < numRows; i++)
             {
                 for (int j = 0; j < numCols; j++)
                 {
-                    sector[i, j] -= mtrxB[i, j];
+                    result[i, j] -= mtrxB[i, j];
                 }
             }
-            return sector;
+            return result;
         }//public static double[,] Subtract(this double[,] mtrxA, double[,] mtrxB)
          //---------------------------------------------------------------------------
 
@@ -1320,17 +1317,17 @@ namespace BRASATEC.Analysis.Mathematics.Statistics
                 throw new System.Exception("The dimensions of the matrices are not compatible");
             }
             // The difference is written into the copy, not into mtrxA.
-            var sector = mtrxA.Copy();
-            int numRows = sector.RowCount();
-            int numCols = sector.ColumnCount();
+            var result = mtrxA.Copy();
+            int numRows = result.RowCount();
+            int numCols = result.ColumnCount();
             for (int i = 0; i < numRows; i++)
             {
                 for (int j = 0; j < numCols; j++)
                 {
-                    sector[i][j] -= mtrxB[i][j];
+                    result[i][j] -= mtrxB[i][j];
                 }
             }
-            return sector;
+            return result;
         }//public static double[][] Subtract(this double[][] mtrxA, double[][] mtrxB)
          //---------------------------------------------------------------------------
 
@@ -1359,21 +1356,21 @@ namespace BRASATEC.Analysis.Mathematics.Statistics
             var Lr = new double[numRows, numRows];
             for (int i = 0; i < numRows; i++)
             {
-                double sqrtCov = Cloned[i, i];
+                double scale = Cloned[i, i];
                 // A diagonal of zero or below does not throw. The scale becomes 0, and that whole
                 // column of Lr stays zero.
-                if (sqrtCov > 0.0)
+                if (scale > 0.0)
                 {
-                    sqrtCov = 1.0 / Math.Sqrt(sqrtCov);
+                    scale = 1.0 / Math.Sqrt(scale);
                 }
                 else
                 {
-                    sqrtCov = 0.0;
+                    scale = 0.0;
                 }
                 // Only rows k >= i are filled, which keeps Lr lower triangular.
                 for (int k = i; k < numRows; k++)
                 {
-                    Lr[k, i] = Cloned[k, i] * sqrtCov;
+                    Lr[k, i] = Cloned[k, i] * scale;
                 }
                 // Subtracting the outer product of column i from the whole working matrix zeroes
                 // row i and column i. The next diagonal is then the remaining pivot.
@@ -1414,19 +1411,19 @@ namespace BRASATEC.Analysis.Mathematics.Statistics
 
             for (int i = 0; i < numRows; i++)
             {
-                double sqrtCov = Cloned[i][i];
+                double scale = Cloned[i][i];
                 // A non-positive pivot gives a zero column in Lr instead of an exception.
-                if (sqrtCov > 0.0)
+                if (scale > 0.0)
                 {
-                    sqrtCov = 1.0 / Math.Sqrt(sqrtCov);
+                    scale = 1.0 / Math.Sqrt(scale);
                 }
                 else
                 {
-                    sqrtCov = 0.0;
+                    scale = 0.0;
                 }
                 for (int k = i; k < numRows; k++)
                 {
-                    Lr[k][i] = Cloned[k][i] * sqrtCov;
+                    Lr[k][i] = Cloned[k][i] * scale;
                 }
                 // Removing column i's outer product here is what makes the next iteration see the
                 // reduced matrix.
