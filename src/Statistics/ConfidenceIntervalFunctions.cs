@@ -32,9 +32,9 @@ namespace BRASATEC.Analysis.Mathematics.Statistics
         {
             // This is the standard error, s/√n. Example: s=10 with n=25 gives 2. A zero or
             // negative size gives infinity or NaN.
-            double sd = standardDeviation / Math.Sqrt(effectiveSampleSize);
+            double standardError = standardDeviation / Math.Sqrt(effectiveSampleSize);
 
-            return FromStandardError(average, sd, effectiveSampleSize, confidenceIntervalPercentage, criticalValueTable, minValue, maxValue);
+            return FromStandardError(average, standardError, effectiveSampleSize, confidenceIntervalPercentage, criticalValueTable, minValue, maxValue);
         }
 
         /// <summary>
@@ -58,33 +58,30 @@ namespace BRASATEC.Analysis.Mathematics.Statistics
             double minValue = double.MinValue,
             double maxValue = double.MaxValue)
         {
-            double range;
+            double criticalValue;
             switch (criticalValueTable)
             {
                 case CriticalValueTable.StudentsT:
                     // Only the t table takes the sample size, presumably for degrees of freedom,
                     // so it is ignored for Z.
-                    range = StudentsTTable.GetCriticalValue(confidenceIntervalPercentage, effectiveSampleSize);
+                    criticalValue = StudentsTTable.GetCriticalValue(confidenceIntervalPercentage, effectiveSampleSize);
                     break;
                 case CriticalValueTable.Z:
-                    range = ZTable.GetCriticalValue(confidenceIntervalPercentage);
+                    criticalValue = ZTable.GetCriticalValue(confidenceIntervalPercentage);
                     break;
                 default:
                     throw new NotImplementedException();
             }
 
-            double criticalValue;
-            criticalValue = range;
-
             // Example: SE 2 with critical value 1.96 gives a margin of 3.92 around the average.
             double margin = standardError * criticalValue;
 
-            double lowerEnd1 = average - margin;
-            double upperEnd1 = average + margin;
+            double lowerEnd = average - margin;
+            double upperEnd = average + margin;
 
             // Each bound is clamped separately, so a bound can collapse to minValue or maxValue. A
             // negative standard error swaps the ends.
-            return new ConfidenceInterval(lowerEnd1.Bound(minValue, maxValue), upperEnd1.Bound(minValue, maxValue));
+            return new ConfidenceInterval(lowerEnd.Bound(minValue, maxValue), upperEnd.Bound(minValue, maxValue));
         }
     }
 }
