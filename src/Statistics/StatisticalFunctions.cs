@@ -321,7 +321,7 @@ namespace BRASATEC.Analysis.Mathematics.Statistics
         /// </summary>
         /// <returns><c>nth</c> degree polynomial evaluated at <b>x</b></returns>
 
-        private static double EvaluatePolynomial1(double x, double[] coef, int n)
+        private static double EvaluateMonicPolynomial(double x, double[] coef, int n)
         {
 
             // coef holds n entries here, because starting from x + coef[0] supplies the implied
@@ -418,7 +418,7 @@ namespace BRASATEC.Analysis.Mathematics.Statistics
                 x -= 2.0;
                 // The rational approximation covers x − 2 in [0, 1) with a degree-5 numerator over
                 // a monic degree-6 denominator.
-                double p = x * EvaluatePolynomial(x, b, 5) / EvaluatePolynomial1(x, c, 6);
+                double p = x * EvaluatePolynomial(x, b, 5) / EvaluateMonicPolynomial(x, c, 6);
                 return Math.Log(z) + p;
             }
 
@@ -545,9 +545,9 @@ namespace BRASATEC.Analysis.Mathematics.Statistics
         private static void LeastSquares(double[] adX, double[] adY, out double dIntercept, out double dCoefficient)
         {
             // Runs an ordinary least squares fit of ln(adY) on adX, giving ln y = intercept +
-            // slope × x; x holds each ln y. For x 0, 1 and y e, e³ the centred sums are XY 1 and
-            // XX 0.5, so the slope is 2 and the intercept is 4 / 2 − 2 × 1 / 2 = 1.
-            double x;
+            // slope × x; dLogY holds each ln y. For x 0, 1 and y e, e³ the centred sums are XY
+            // 1 and XX 0.5, so the slope is 2 and the intercept is 4 / 2 − 2 × 1 / 2 = 1.
+            double dLogY;
 
             double dSumX = 0;
             double dSumY = 0;
@@ -566,13 +566,13 @@ namespace BRASATEC.Analysis.Mathematics.Statistics
 
             for (int i = 0; i < adX.Length; i++)
             {
-                x = Math.Log(adY[i]);
+                dLogY = Math.Log(adY[i]);
 
                 dSumX += adX[i];
-                dSumY += x;
+                dSumY += dLogY;
                 dSumXX += adX[i] * adX[i];
-                dSumYY += x * x;
-                dSumXY += adX[i] * x;
+                dSumYY += dLogY * dLogY;
+                dSumXY += adX[i] * dLogY;
             }
             // Turns the raw sums into centred sums, Σxy − ΣxΣy / n and Σx² − (Σx)² / n.
             dSumXY -= dSumX * dSumY / adX.Length;
