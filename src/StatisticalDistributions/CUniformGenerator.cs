@@ -43,7 +43,7 @@ namespace BRASATEC.Analysis.Mathematics.StatisticalDistributions
             // Bits 16 to 30 of the state give 0..32767 before reduction by max. Because max was
             // first capped at 32768, a larger max, the default Int32.MaxValue among them, gives
             // the whole 0..32767.
-            return Convert.ToInt32((_curseed >> 16) & 32767) % (int)max;
+            return ((_curseed >> 16) & 32767) % max;
         }
 
         public uint NextUInt32(uint max = UInt32.MaxValue)

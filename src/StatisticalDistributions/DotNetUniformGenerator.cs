@@ -40,9 +40,7 @@ namespace BRASATEC.Analysis.Mathematics.StatisticalDistributions
             // max 10 yields 0..9.
             var bytes = new byte[4];
             _rand.NextBytes(bytes);
-            var newrandom = BitConverter.ToUInt32(bytes, 0);
-            var scaled = newrandom % max;
-            return scaled;
+            return BitConverter.ToUInt32(bytes, 0) % max;
         }
 
         public double NextDouble(double max = 1.0)

@@ -38,9 +38,7 @@ namespace BRASATEC.Analysis.Mathematics.StatisticalDistributions
                 // Swap items i and j
                 if (i != j)
                 {
-                    ref int v1 = ref list[i];
-                    ref int v2 = ref list[j];
-                    (v1, v2) = (v2, v1);
+                    (list[i], list[j]) = (list[j], list[i]);
                 }
             }
 
