@@ -20,16 +20,16 @@ namespace BRASATEC.Analysis.Mathematics
             // gives -6.
             int sign = x < 0 ? -1 : 1;
             int xUnsigned = Math.Abs(x);
-            int sum = 1;
+            int product = 1;
 
             while (xUnsigned > 1)
             {
                 // The int product overflows without an exception from 13! upward, because the code
                 // is unchecked, and gives wrapped values.
-                sum *= xUnsigned--;
+                product *= xUnsigned--;
             }
 
-            return sum * sign;
+            return product * sign;
         }
 
         /// <summary>
